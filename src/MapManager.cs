@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MapManager : MonoBehaviour
+{
+    private void OnTriggerExit2D(Collider2D col)
+    {
+    }
+}
