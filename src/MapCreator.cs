@@ -32,7 +32,7 @@ public class MapCreator : MonoBehaviour
 
         float temp_Degree = map_Gap * count;
 
-        tempPosition = new Vector3(map_Radian * Mathf.Cos(temp_Degree), map_Radian * Mathf.Sin(temp_Degree), 0);
+        tempPosition = new Vector3(map_Radian * Mathf.Cos(temp_Degree * Mathf.Deg2Rad), map_Radian * Mathf.Sin(temp_Degree * Mathf.Deg2Rad), 0);
         return tempPosition;
     }
 }

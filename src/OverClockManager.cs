@@ -41,6 +41,7 @@ public class OverClockManager : MonoBehaviour
             {
                 gaugeValue = 0;
                 Database.OverClockGaugeFlag = false;
+                Database.OverClockFlag = false;
             }
         }
 
@@ -59,6 +60,16 @@ public class OverClockManager : MonoBehaviour
     void SetGauge()
     {
         imgValue.rectTransform.localScale = new Vector3(gaugeValue, 1, 1);
+    }
+
+    public void OnOverClockButtonDown()
+    {
+        Database.OverClockFlag = Database.OverClockGaugeFlag;
+    }
+
+    public void OnOverClockButtonUp()
+    {
+        Database.OverClockFlag = false;
     }
 
     public static void AddGauge(float amount)

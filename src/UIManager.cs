@@ -184,6 +184,7 @@ public class UIManager : MonoBehaviour
     {
         if (Database.Coin > 0)
         {
+            int soldPrice = Database.Price;
             Database.Coin--;
             Database.Money += Database.Price;
 
@@ -207,7 +208,7 @@ public class UIManager : MonoBehaviour
 
 
             SubtractCoin2Server(1);
-            AddMoney2Server(int.Parse(marketPrice.text));
+            AddMoney2Server(soldPrice);
         }
         else
         {
