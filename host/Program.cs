@@ -31,11 +31,12 @@ public static class Program
         Engine.Frame();
     }
 
-    // One command, then one frame (wait N: N frames).
+    // One command, then one frame (wait N: N frames); show prints the screen as that frame leaves it.
     public static void Run(string line)
     {
         string[] words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         int frames = 1;
+        bool show = false;
         switch (words.FirstOrDefault())
         {
             case null:
@@ -57,7 +58,7 @@ public static class Program
             case "wait" when words.Length == 2 && int.TryParse(words[1], out frames):
                 break;
             case "show":
-                Show();
+                show = true;
                 break;
             default:
                 Console.WriteLine("Commands: type NAME TEXT | click Type.Method [ARG] | wait N | show");
@@ -67,6 +68,10 @@ public static class Program
         for (int i = 0; i < frames; i++)
         {
             Engine.Frame();
+        }
+        if (show)
+        {
+            Show();
         }
     }
 

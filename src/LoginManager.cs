@@ -98,6 +98,10 @@ public class LoginManager : MonoBehaviour {
                 Database.Info = _result.InfoResultPayload;
 
                 UserDataRecord record;
+                if (Database.Info.UserData.TryGetValue(GameConstants.DATA_PRICE, out record))
+                {
+                    Database.Price = int.Parse(record.Value);
+                }
                 if (Database.Info.UserData.TryGetValue(GameConstants.DATA_CARDINDEX, out record))
                 {
                     Database.CardIndex = int.Parse(record.Value);
