@@ -18,7 +18,7 @@ public static class Database
 
     // Selected card
     public static float MaxMoveSpeed = 4f;
-    public static int CoolerSize = 4;
+    public static int CoolerSize;
     public static int OverClock = 3;
     public static int CoinCount = 1;
     public static float ScoreCount = 1f;
