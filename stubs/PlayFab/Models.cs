@@ -150,8 +150,6 @@ namespace PlayFab.ClientModels
     public class ModifyUserVirtualCurrencyResult
     {
         public string PlayFabId;
-        public string VirtualCurrency;
         public int Balance;
-        public int BalanceChange;
     }
 }

@@ -143,7 +143,7 @@ namespace PlayFab
                 current.Currency.TryGetValue(currency, out int balance);
                 current.Currency[currency] = balance + change;
                 Save();
-                resultCallback(new ModifyUserVirtualCurrencyResult { PlayFabId = current.PlayFabId, VirtualCurrency = currency, Balance = balance + change, BalanceChange = change });
+                resultCallback(new ModifyUserVirtualCurrencyResult { PlayFabId = current.PlayFabId, Balance = balance + change });
             }
         }
 

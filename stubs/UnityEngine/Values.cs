@@ -29,8 +29,6 @@ namespace UnityEngine
             float between = Math.Abs(MathF.Atan2(from.y, from.x) - MathF.Atan2(to.y, to.x)) / Mathf.Deg2Rad;
             return between > 180 ? 360 - between : between;
         }
-
-        public override string ToString() => string.Format("({0:F2}, {1:F2})", x, y);
     }
 
     public struct Vector3
