@@ -143,6 +143,11 @@ public class LoginManager : MonoBehaviour {
     }
     // 회원가입
     public void Register() {
+        if (registerPassword.text != registerConfirmPassword.text)
+        {
+            Debug.Log("Passwords do not match");
+            return;
+        }
         LoginBase register_class = new EmailLogin(registerUsername.text, registerPassword.text, registerEmail.text);
         register_class.Register((RegisterPlayFabUserResult result) => {
             Debug.Log("Registered with : " + result.PlayFabId);

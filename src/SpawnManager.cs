@@ -158,9 +158,12 @@ public class SpawnManager : MonoBehaviour
 
         GameObject tempEnemyDeath = Instantiate(instance.pt_EnemyDeath, tempEnemy.transform.position, tempEnemy.transform.rotation);
         Destroy(tempEnemy);
+        // Out of the hierarchy at once, so that sibling indices match the lists again within this frame
+        tempEnemy.transform.parent = null;
 
         GameObject tempEnemyTracker = Instance.Enemy_Trackers[index];
         Destroy(tempEnemyTracker);
+        tempEnemyTracker.transform.parent = null;
 
         Destroy(tempEnemyDeath, 3f);
         Instance.Enemies.RemoveAt(index);

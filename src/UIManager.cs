@@ -199,11 +199,11 @@ public class UIManager : MonoBehaviour
             }
 
             Database.Price--;
-            marketPrice.text = Database.Price.ToString();
             if (Database.Price <= PriceManager.min)
             {
                 Database.Price = PriceManager.min;
             }
+            marketPrice.text = Database.Price.ToString();
 
 
 
@@ -330,7 +330,7 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_MONEY
         };
-        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddUserMoney, GameFunctions.OnAPIError);
+        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddUserMoney, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
 
     }
 
@@ -342,7 +342,7 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_MONEY
         };
-        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserMoney, GameFunctions.OnAPIError);
+        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserMoney, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
     }
 
     public void SubtractCoin2Server(int amount)
@@ -353,7 +353,7 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_COIN
         };
-        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserCoin, GameFunctions.OnAPIError);
+        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserCoin, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
     }
 
     void OnSubtractUserCoin(ModifyUserVirtualCurrencyResult result)

@@ -82,7 +82,9 @@ public class GameTests
     [Fact]
     public void EmailRegisterGivesTheStartingValuesAndRefusesATakenOrEmptyName()
     {
-        Run("click LoginManager.ChangeMenu 1", "type registerUsername dave", "type registerEmail dave@example.com", "type registerPassword secret1", "click LoginManager.Register");
+        Run("click LoginManager.ChangeMenu 1", "type registerUsername dave", "type registerEmail dave@example.com", "type registerPassword secret1", "type registerConfirmPassword secret2");
+        Assert.Contains("Passwords do not match", Run("click LoginManager.Register"));
+        Run("type registerConfirmPassword secret1", "click LoginManager.Register");
         GetPlayerCombinedInfoResultPayload server = Server();
         Assert.Equal(10, server.UserVirtualCurrency[GameConstants.CURRENCY_COIN]);
         Assert.Equal(1000, server.UserVirtualCurrency[GameConstants.CURRENCY_MONEY]);
@@ -96,7 +98,7 @@ public class GameTests
     [Fact]
     public void EmailLoginLoadsTheAccountAndRefusesAWrongPassword()
     {
-        Run("click LoginManager.ChangeMenu 1", "type registerUsername erin", "type registerPassword secret1", "click LoginManager.Register");
+        Run("click LoginManager.ChangeMenu 1", "type registerUsername erin", "type registerPassword secret1", "type registerConfirmPassword secret1", "click LoginManager.Register");
         Run("click LoginManager.ChangeMenu 0", "type loginUsername erin", "type loginPassword secret2");
         Assert.Contains("Error: Invalid username or password", Run("click LoginManager.Login"));
         Assert.Equal("Login", Engine.Scene);
@@ -146,6 +148,8 @@ public class GameTests
         Assert.Equal(99, Database.Price);
         Assert.Equal(9, Server().UserVirtualCurrency[GameConstants.CURRENCY_COIN]);
         Assert.Equal(1100, Server().UserVirtualCurrency[GameConstants.CURRENCY_MONEY]);
+        Database.Price = PriceManager.min;
+        Assert.Contains("\nmarketPrice: " + PriceManager.min + "\n", Run("click UIManager.OnClickSellCoin", "click UIManager.OffClickSellCoin", "show"));
 
         Assert.Contains("Not enough Coin", Run("click UIManager.OnClickSellCoin", "wait 60"));
         Assert.Equal(0, Database.Coin);
@@ -245,6 +249,14 @@ public class GameTests
         Assert.DoesNotContain("EnemyTracker: ", Run("show"));
         Assert.Null(GameObject.FindWithTag("Enemy"));
         Assert.Equal(GameConstants.SCENE_GAME, Engine.Scene);
+
+        // Two at the edge in one frame, the first in the list first
+        Run("click SpawnManager.SpawnEnemies", "click SpawnManager.SpawnEnemies");
+        GameObject[] enemies = Engine.Live().Where(g => g.CompareTag("Enemy")).ToArray();
+        enemies[0].transform.position = new Vector3(9.7f, 0, 0);
+        enemies[1].transform.position = new Vector3(0, 9.7f, 0);
+        Assert.DoesNotContain("EnemyTracker: ", Run("show"));
+        Assert.Null(GameObject.FindWithTag("Enemy"));
     }
 
     [Fact]
