@@ -330,7 +330,7 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_MONEY
         };
-        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddUserMoney, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
+        PlayFabClientAPI.AddUserVirtualCurrency(request, OnAddUserMoney, OnCurrencyError);
 
     }
 
@@ -342,7 +342,7 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_MONEY
         };
-        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserMoney, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
+        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserMoney, OnCurrencyError);
     }
 
     public void SubtractCoin2Server(int amount)
@@ -353,7 +353,14 @@ public class UIManager : MonoBehaviour
             Amount = amount,
             VirtualCurrency = GameConstants.CURRENCY_COIN
         };
-        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserCoin, (PlayFabError error) => { serverResult = true; GameFunctions.OnAPIError(error); });
+        PlayFabClientAPI.SubtractUserVirtualCurrency(request, OnSubtractUserCoin, OnCurrencyError);
+    }
+
+    // A failed call is no longer in flight: the game can start again
+    void OnCurrencyError(PlayFabError error)
+    {
+        serverResult = true;
+        GameFunctions.OnAPIError(error);
     }
 
     void OnSubtractUserCoin(ModifyUserVirtualCurrencyResult result)
