@@ -66,11 +66,11 @@ public class SpawnManager : MonoBehaviour
         if (Database.GameStartFlag == true)
         {
             SetSpawner();
-            SqawnRateManager();
+            SpawnRateManager();
         }
     }
 
-    private void SqawnRateManager()
+    private void SpawnRateManager()
     {
         if (Time.timeScale == 1)
         {
@@ -140,15 +140,15 @@ public class SpawnManager : MonoBehaviour
     Vector3 SetSpawnPosition(Vector3 currentPos)
     {
         float tempDistance = 0;
-        Vector3 tempPostion = new Vector3(0, 0, 0);
+        Vector3 tempPosition = new Vector3(0, 0, 0);
         bool flag = true;
 
         rndAngle = Random.Range(0, 359);
         float X = Mathf.Cos(rndAngle) * coin_Range;
         float Y = Mathf.Sin(rndAngle) * coin_Range;
-        tempPostion = new Vector3(spawner_Coin.transform.position.x + X, spawner_Coin.transform.position.y + Y, 0);
+        tempPosition = new Vector3(spawner_Coin.transform.position.x + X, spawner_Coin.transform.position.y + Y, 0);
 
-        return tempPostion;
+        return tempPosition;
     }
 
     //Enemy
@@ -206,7 +206,7 @@ public class SpawnManager : MonoBehaviour
     {
         bool flag = false;
         float tempDistance = 0;
-        Vector3 tempPostion = new Vector3(0, 0, 0);
+        Vector3 tempPosition = new Vector3(0, 0, 0);
         bool tttt = true;
 
         while (flag == false)
@@ -219,7 +219,7 @@ public class SpawnManager : MonoBehaviour
 
             if (Mathf.Sqrt(X * X + Y * Y) < 9.5) //맵 안에 소환됬는지 확인
             {
-                tempPostion = new Vector3(X, Y, 0);
+                tempPosition = new Vector3(X, Y, 0);
                 flag = true;
             }
             else
@@ -227,7 +227,7 @@ public class SpawnManager : MonoBehaviour
                 Debug.Log("SpawnEnemyAgain");
             }
         }
-        return tempPostion;
+        return tempPosition;
     }
 
     void SetEnemySpawnRotation(GameObject temp)
