@@ -139,9 +139,7 @@ public class SpawnManager : MonoBehaviour
 
     Vector3 SetSpawnPosition(Vector3 currentPos)
     {
-        float tempDistance = 0;
         Vector3 tempPosition = new Vector3(0, 0, 0);
-        bool flag = true;
 
         rndAngle = Random.Range(0, 359);
         float X = Mathf.Cos(rndAngle) * coin_Range;
@@ -205,9 +203,7 @@ public class SpawnManager : MonoBehaviour
     Vector3 SetEnemySpawnPosition(Vector3 currentPos)
     {
         bool flag = false;
-        float tempDistance = 0;
         Vector3 tempPosition = new Vector3(0, 0, 0);
-        bool tttt = true;
 
         while (flag == false)
         {
